@@ -1,0 +1,109 @@
+using System;
+using System.Threading.Tasks;
+using Plugin.DownloadManager;
+using Plugin.DownloadManager.Abstractions;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MyVTUCSE.subject.First
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class civil : ContentPage
+	{
+		public IDownloadFile File;
+		bool isDownloading=true;
+
+		public civil()
+		{
+			InitializeComponent();
+
+			// Hidden until a cover is tapped, although the XAML starts the indicator visible and
+			// running.
+			DownlaodName.IsVisible = false;
+			BindingContext = new MainPageViewModel();
+			CrossDownloadManager.Current.CollectionChanged += (sender, e) => { };
+		}
+
+		/// <summary>
+		/// async void, so exceptions here (including the ArgumentOutOfRangeException for an unknown
+		/// status) are not returned to the tap handler.
+		/// </summary>
+		public async void DownloadFile(string FileName)
+		{
+			await Task.Yield();
+			await Task.Run(() =>
+			{
+				var manager=CrossDownloadManager.Current;
+				var file = manager.CreateDownloadFile(FileName);
+				manager.Start(file, true);
+				isDownloading=true;
+				// Busy-polls the file's status on a pool thread, with no delay between checks,
+				// until it reaches a final state; PAUSED counts as still downloading, so a paused
+				// download keeps this loop spinning.
+				while (isDownloading)
+				{
+					isDownloading=IsDownloading(file);
+				}
+			});
+
+			// Runs after the background loop ends, so the indicator hides on COMPLETED, CANCELED
+			// and FAILED alike, and the success alert is shown in every case.
+			activityIndicator.IsRunning = false;
+			DownlaodName.IsVisible=false;
+			activityIndicator.IsVisible=false;
+
+			await DisplayAlert("Success", $"Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+		}
+
+		public bool IsDownloading(IDownloadFile File)
+		{
+			if (File == null)
+				return false;
+
+			switch (File.Status)
+			{
+				case DownloadFileStatus.INITIALIZED:
+				case DownloadFileStatus.PENDING:
+				case DownloadFileStatus.RUNNING:
+				case DownloadFileStatus.PAUSED:
+					return true;
+				case DownloadFileStatus.COMPLETED:
+				case DownloadFileStatus.CANCELED:
+				case DownloadFileStatus.FAILED:
+					return false;
+				default:
+					throw new ArgumentOutOfRangeException();
+			}
+		}
+
+		public void AbortDownloading()
+		{
+			// Aborts the File field, which DownloadFile never assigns; each download uses its own
+			// local file.
+			CrossDownloadManager.Current.Abort(File);
+		}
+
+		void TapGestureRecognizer_Tapped(object sender, System.EventArgs e)
+		{
+			// Handle the tap
+			DownlaodName.IsVisible=true;
+			activityIndicator.IsVisible=true;
+			activityIndicator.IsRunning=true;
+			DependencyService.Get<Toast>().Show($"Downloading...");
+
+			var url= "http://downloads.example/wp-content/uploads/2018/10/civil_Part1.pdf";
+			DownloadFile(url);
+		}
+
+		void TapGestureRecognizer_Tapped_1(object sender, System.EventArgs e)
+		{
+			// Handle the tap
+			DownlaodName.IsVisible=true;
+			activityIndicator.IsVisible=true;
+			activityIndicator.IsRunning=true;
+			DependencyService.Get<Toast>().Show($"Downloading...");
+			var url= "http://downloads.example/wp-content/uploads/2018/10/civil_Part2.pdf";
+			DownloadFile(url);
+		}
+	}
+}

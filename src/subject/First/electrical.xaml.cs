@@ -1,0 +1,103 @@
+using System;
+
+using Plugin.DownloadManager;
+using Plugin.DownloadManager.Abstractions;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace MyVTUCSE.subject.First
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class electrical : ContentPage
+	{
+		public IDownloadFile File;
+		bool isDownloading = true;
+		public electrical()
+		{
+			InitializeComponent();
+			DownlaodName.IsVisible = false;
+			BindingContext = new MainPageViewModel();
+			CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
+			{
+			};
+		}
+		public async void DownloadFile(string FileName)
+		{
+			// Task.Yield returns control to the tap handler first, so the spinner and wait message
+			// shown by the caller are drawn before the download work begins.
+			await Task.Yield();
+			await Task.Run(() =>
+			{
+				var manager = CrossDownloadManager.Current;
+				var file = manager.CreateDownloadFile(FileName);
+				manager.Start(file, true);
+				isDownloading = true;
+				// This loop polls the status with no pause until the file reaches COMPLETED,
+				// CANCELED or FAILED; a paused download keeps it spinning.
+				while (isDownloading)
+				{
+					isDownloading = IsDownloading(file);
+				}
+
+			});
+			// These run back on the page's context after the background loop ends, whether the
+			// download completed, failed or was canceled.
+			activityIndicator.IsRunning = false;
+			DownlaodName.IsVisible = false;
+			activityIndicator.IsVisible = false;
+			await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+		}
+		public bool IsDownloading(IDownloadFile File)
+		{
+			if (File == null)
+				return false;
+
+			switch (File.Status)
+			{
+				case DownloadFileStatus.INITIALIZED:
+				case DownloadFileStatus.PAUSED:
+				case DownloadFileStatus.PENDING:
+				case DownloadFileStatus.RUNNING:
+					return true;
+
+				case DownloadFileStatus.COMPLETED:
+				case DownloadFileStatus.CANCELED:
+				case DownloadFileStatus.FAILED:
+					return false;
+
+				default:
+					// Any status not listed above throws here, on the background loop's thread.
+					throw new ArgumentOutOfRangeException();
+			}
+		}
+		public void AbortDownloading()
+		{
+			// The File field is never assigned in this class, so this passes whatever it holds,
+			// null by default.
+			CrossDownloadManager.Current.Abort(File);
+		}
+
+		void TapGestureRecognizer_Tapped(object sender, System.EventArgs e)
+		{
+			activityIndicator.IsVisible = true;
+			activityIndicator.IsRunning = true;
+			DownlaodName.IsVisible = true;
+			DependencyService.Get<Toast>().Show("Downloading...");
+			string Filename = "http://notes-host.example/wp-content/uploads/2018/10/electrical_Part1.pdf";
+			// Not awaited: the handler returns at once and DownloadFile hides the spinner when it
+			// finishes.
+			DownloadFile(Filename);
+		}
+
+		void TapGestureRecognizer_Tapped_1(object sender, System.EventArgs e)
+		{
+			activityIndicator.IsVisible = true;
+			DownlaodName.IsVisible = true;
+			activityIndicator.IsRunning = true;
+			DependencyService.Get<Toast>().Show("Downloading...");
+			string Filename = "http://notes-host.example/wp-content/uploads/2018/10/electrical_Part2.pdf";
+			DownloadFile(Filename);
+		}
+		
+	}
+}

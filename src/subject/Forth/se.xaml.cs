@@ -1,0 +1,122 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Plugin.DownloadManager.Abstractions;
+using Plugin.DownloadManager;
+
+namespace MyVTUCSE.subject.Forth
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class se : ContentPage
+	{
+        /// <summary>
+        /// Never assigned in this class, so AbortDownloading passes whatever a caller stored here,
+        /// or null.
+        /// </summary>
+        public IDownloadFile File;
+        bool isDownloading = true;
+
+        public se()
+		{
+			InitializeComponent();
+
+            BindingContext = new MainPageViewModel();
+
+            // The indicator row starts hidden and only appears while a tap's download is in
+            // flight.
+            DownlaodName.IsVisible = false;
+            CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
+            {
+            };
+        }
+        public async void DownloadFile(string FileName)
+        {
+            await Task.Yield();
+
+            // Polling runs on a pool thread so the busy loop does not freeze the page; the UI
+            // changes below run after it ends.
+            await Task.Run(() =>
+             {
+                 //Get the Current instance of the DownloadManager.
+                 var downloadManager = CrossDownloadManager.Current;
+                 //Create the file
+                 var file = downloadManager.CreateDownloadFile(FileName);
+                 //Start the download
+                 downloadManager.Start(file, true);
+
+                 isDownloading = true;
+                 // Spins with no delay until the file reaches COMPLETED, CANCELED or FAILED, so
+                 // the alert shows on failure too.
+                 while (isDownloading)
+                 {
+                     isDownloading = IsDownloading(file);
+                 }
+             } 
+             );
+
+            activityIndicator.IsRunning = false;
+            DownlaodName.IsVisible = false;
+            activityIndicator.IsVisible = false;
+
+            await this.DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+        }
+        /// <summary>
+        /// PAUSED counts as still downloading, so a paused file keeps the caller waiting.
+        /// </summary>
+        public bool IsDownloading(IDownloadFile File)
+		{
+			if (File == null)
+			{
+				return false;
+			}
+
+			switch (File.Status)
+			{
+				case DownloadFileStatus.INITIALIZED:
+				case DownloadFileStatus.PAUSED:
+				case DownloadFileStatus.RUNNING:
+				case DownloadFileStatus.PENDING: return true;
+				case DownloadFileStatus.COMPLETED:
+				case DownloadFileStatus.CANCELED:
+				case DownloadFileStatus.FAILED: return false;
+			}
+			// Reached only for a status not listed above.
+			throw new ArgumentOutOfRangeException();
+		}
+
+		public void AbortDownloading()
+		{
+			CrossDownloadManager.Current.Abort(File);
+		}
+
+        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            activityIndicator.IsVisible = true;
+            DownlaodName.IsVisible = true;
+            activityIndicator.IsRunning = true;
+
+            var toast = DependencyService.Get<Toast>();
+            toast.Show("Downloading...");
+
+            string FileName = "http://notes.example/wp-content/uploads/2018/10/se_Part1.pdf";
+            // Not awaited; a second tap starts another download and whichever finishes first hides
+            // the indicator.
+            DownloadFile(FileName);
+        }
+
+        private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        {
+            activityIndicator.IsVisible = true;
+            DownlaodName.IsVisible = true;
+            activityIndicator.IsRunning = true;
+
+            var toast = DependencyService.Get<Toast>();
+            toast.Show("Downloading...");
+
+            string FileName = "http://notes.example/wp-content/uploads/2018/10/se_Part2.pdf";
+            DownloadFile(FileName);
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using Plugin.Connectivity;
+using Plugin.DownloadManager;
+using Plugin.DownloadManager.Abstractions;
+using System;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MyVTUCSE.subject.Third
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ComputerOrganizationPage : ContentPage
+    {
+        public IDownloadFile File;
+
+        bool isDownloading = true;
+
+        public ComputerOrganizationPage()
+        {
+            
+            InitializeComponent();
+            BindingContext = new MainPageViewModel();
+            // The progress row stays hidden until the cover image is tapped.
+            DownlaodName.IsVisible = false;
+            CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
+            {
+
+            };
+        }
+
+        public async void DownloadFile(string FileName)
+        {
+            await Task.Yield();
+            // The polling loop runs on a worker thread so the page stays responsive; the lines
+            // after this await resume on the UI context, where the indicator can be touched.
+            await Task.Run(() =>
+            {
+                var manager = CrossDownloadManager.Current;
+                var file = manager.CreateDownloadFile(FileName);
+                manager.Start(file);
+                // Reset first, because an earlier download leaves this false and the loop would
+                // otherwise not run at all.
+                isDownloading = true;
+                while (isDownloading)
+                {
+                    isDownloading = IsDownloading(file);
+                }
+            });
+            activityIndicator.IsRunning = false;
+            DownlaodName.IsVisible = false;
+            activityIndicator.IsVisible = false;
+            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+
+        }
+
+        public bool IsDownloading(IDownloadFile File)
+        {
+            if (File == null)
+            {
+                return false;
+            }
+
+            var status = File.Status;
+
+            switch (status)
+            {
+                // A paused download still counts as in progress, so the loop keeps waiting for it.
+                case DownloadFileStatus.INITIALIZED:
+                case DownloadFileStatus.PAUSED:
+                case DownloadFileStatus.PENDING:
+                case DownloadFileStatus.RUNNING:
+                    {
+                        return true;
+                    }
+                case DownloadFileStatus.CANCELED:
+                case DownloadFileStatus.COMPLETED:
+                case DownloadFileStatus.FAILED:
+                    {
+                        return false;
+                    }
+            }
+
+            // Any status not listed above ends up here; thrown inside Task.Run, it surfaces at the
+            // await in DownloadFile.
+            throw new ArgumentOutOfRangeException();
+        }
+
+        public void AbortDownloading()
+        {
+
+            {
+                CrossDownloadManager.Current.Abort(File);
+            }
+        }
+
+        void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            // The indicator is shown before the download starts, so it is visible for the whole
+            // wait.
+            activityIndicator.IsVisible = true;
+            DownlaodName.IsVisible = true;
+            activityIndicator.IsRunning = true;
+            DependencyService.Get<Toast>().Show("Downloading...");
+            var url ="http://downloads.example/wp-content/uploads/2018/10/CO.pdf";
+            DownloadFile(url);
+
+        }
+
+    }
+}

@@ -1,0 +1,110 @@
+using Plugin.DownloadManager;
+using Plugin.DownloadManager.Abstractions;
+using System;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MyVTUCSE.subject.Third
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class dms : ContentPage
+    {
+        public IDownloadFile File;
+        bool isDownloading = true;
+        public dms()
+        {
+            InitializeComponent();
+            DownlaodName.IsVisible = false;
+            BindingContext = new MainPageViewModel();
+            CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
+            {
+
+            };
+        }
+
+        /// <summary>
+        /// Runs from tap handlers as async void, so an exception escaping it is not observed by the
+        /// caller; two taps start two overlapping runs sharing the isDownloading field.
+        /// </summary>
+        public async void DownloadFile(string FileName)
+        {
+            // Yield lets the tap handler return and the busy indicator render before the download
+            // work is queued.
+            await Task.Yield();
+            await Task.Run(() =>
+            {
+                var manager = Plugin.DownloadManager.CrossDownloadManager.Current;
+                var file = manager.CreateDownloadFile(FileName);
+                manager.Start(file, true);
+                isDownloading = true;
+                // Busy-polls the file status with no delay until it leaves INITIALIZED, PAUSED,
+                // PENDING or RUNNING.
+                while (isDownloading)
+                {
+                    isDownloading = IsDownloading(file);
+
+                }
+            });
+            // Runs after the await, back on the captured UI context, so the indicator and label
+            // can be hidden here.
+            activityIndicator.IsRunning = false;
+            DownlaodName.IsVisible = false;
+            activityIndicator.IsVisible = false;
+
+            // The same success alert is shown whether the download completed, was canceled or
+            // failed.
+            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+        }
+
+        public bool IsDownloading(IDownloadFile File)
+        {
+            // A null file counts as not downloading, so the polling loop ends at once.
+            if (File == null)
+            {
+                return false;
+            }
+            switch (File.Status)
+            {
+                case DownloadFileStatus.INITIALIZED:
+                case DownloadFileStatus.PAUSED:
+                case DownloadFileStatus.PENDING:
+                case DownloadFileStatus.RUNNING:
+                    return true;
+                case DownloadFileStatus.COMPLETED:
+                case DownloadFileStatus.CANCELED:
+                case DownloadFileStatus.FAILED:
+                    return false;
+                default:
+                    // Any status not listed here throws, which would end the background loop with
+                    // an exception.
+                    throw new ArgumentOutOfRangeException();
+            }
+        }
+
+        public void AbortDownloading()
+        {
+            // Aborts whatever the public File field holds; DownloadFile never assigns it.
+            CrossDownloadManager.Current.Abort(File);
+        }
+
+        void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            activityIndicator.IsVisible = true;
+            DownlaodName.IsVisible = true;
+            activityIndicator.IsRunning = true;
+            DependencyService.Get<Toast>().Show("Downloading...");
+            var FileName = "http://velrinia.com/wp-content/uploads/2018/10/dms_Part1.pdf";
+            DownloadFile(FileName);
+        }
+        void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        {
+            activityIndicator.IsVisible = true;
+            DownlaodName.IsVisible = true;
+            activityIndicator.IsRunning = true;
+            DependencyService.Get<Toast>().Show("Downloading...");
+            var FileName = "http://velrinia.com/wp-content/uploads/2018/10/dms_Part2.pdf";
+            DownloadFile(FileName);
+        }
+    }
+}
