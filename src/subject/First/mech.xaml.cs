@@ -1,4 +1,3 @@
-using MyVTUCSE.ViewModel;
 using Plugin.DownloadManager;
 using Plugin.DownloadManager.Abstractions;
 using System;

@@ -1,4 +1,3 @@
-using MyVTUCSE.subject.Sixth;
 using Plugin.DownloadManager;
 using Plugin.DownloadManager.Abstractions;
 using System;

@@ -7,8 +7,6 @@ using Xamarin.Forms.Xaml;
 using Plugin.Connectivity;
 using Plugin.DownloadManager;
 using Plugin.DownloadManager.Abstractions;
-using Plugin.Permissions;
-using Plugin.Permissions.Abstractions;
 
 namespace MyVTUCSE.subject.Second
 {

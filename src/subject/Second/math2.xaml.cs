@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Plugin.DownloadManager;
 using Plugin.DownloadManager.Abstractions;
-using Plugin.Permissions;
-using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -5,8 +5,6 @@ using Plugin.DownloadManager;
 using Plugin.DownloadManager.Abstractions;
 using System.IO;
 using System.Threading.Tasks;
-using Plugin.Permissions;
-using Plugin.Permissions.Abstractions;
 
 namespace MyVTUCSE.subject.Third
 {

@@ -2,7 +2,6 @@ using System;
 using Plugin.DownloadManager;
 using Plugin.DownloadManager.Abstractions;
 using Plugin.Connectivity;
-using Plugin.Permissions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using MyVTUCSE;

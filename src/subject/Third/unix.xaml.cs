@@ -1,4 +1,3 @@
-using Page.Service.AdMob;
 using Plugin.DownloadManager;
 using Plugin.DownloadManager.Abstractions;
 using System;
