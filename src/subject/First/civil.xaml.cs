@@ -34,7 +34,7 @@ namespace MyVTUCSE.subject.First
 			await Task.Run(() =>
 			{
 				var manager=CrossDownloadManager.Current;
-				var file = manager.CreateDownloadFile(FileName);
+				var file = File = manager.CreateDownloadFile(FileName);
 				manager.Start(file, true);
 				isDownloading=true;
 				// Busy-polls the file's status on a pool thread, with no delay between checks,
@@ -78,8 +78,7 @@ namespace MyVTUCSE.subject.First
 
 		public void AbortDownloading()
 		{
-			// Aborts the File field, which DownloadFile never assigns; each download uses its own
-			// local file.
+			// Aborts the file that DownloadFile started last.
 			CrossDownloadManager.Current.Abort(File);
 		}
 

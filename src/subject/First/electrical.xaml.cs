@@ -29,7 +29,7 @@ namespace MyVTUCSE.subject.First
 			await Task.Run(() =>
 			{
 				var manager = CrossDownloadManager.Current;
-				var file = manager.CreateDownloadFile(FileName);
+				var file = File = manager.CreateDownloadFile(FileName);
 				manager.Start(file, true);
 				isDownloading = true;
 				// This loop polls the status with no pause until the file reaches COMPLETED,
@@ -72,8 +72,7 @@ namespace MyVTUCSE.subject.First
 		}
 		public void AbortDownloading()
 		{
-			// The File field is never assigned in this class, so this passes whatever it holds,
-			// null by default.
+			// Aborts the file that DownloadFile started last.
 			CrossDownloadManager.Current.Abort(File);
 		}
 

@@ -28,7 +28,7 @@ namespace MyVTUCSE.subject.First
             await Task.Run(() =>
             {
                 var downloadManager = CrossDownloadManager.Current;
-                var file = downloadManager.CreateDownloadFile(FileName);
+                var file = File = downloadManager.CreateDownloadFile(FileName);
                 downloadManager.Start(file, true);
                 isDownloading = true;
                 // Busy-waits on a pool thread, polling the status with no delay until it leaves
@@ -77,8 +77,7 @@ namespace MyVTUCSE.subject.First
 
         public void AbortDownloading()
         {
-            // Aborts whatever the File field holds; DownloadFile stores its download in a local
-            // and never assigns this field.
+            // Aborts the file that DownloadFile started last.
             CrossDownloadManager.Current.Abort(File);
         }
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)

@@ -34,7 +34,7 @@ namespace MyVTUCSE.subject.First
 
                 var manager = CrossDownloadManager.Current;
 
-                var file = manager.CreateDownloadFile(FileName);
+                var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
                 isDownloading = true;
                 // Busy-waits on a pool thread until the status leaves the active set; PAUSED
@@ -91,8 +91,7 @@ namespace MyVTUCSE.subject.First
 
         public void AbortDownloading()
         {
-            // Aborts the File field, which DownloadFile never assigns; the file it creates stays
-            // local.
+            // Aborts the file that DownloadFile started last.
             CrossDownloadManager.Current.Abort(File);
         }
 

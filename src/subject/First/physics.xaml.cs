@@ -30,7 +30,7 @@ namespace MyVTUCSE.subject.First
             await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
-                var file1 = manager.CreateDownloadFile(FileName);
+                var file1 = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file1, true);
                 isDownloading = true;
                 // The loop re-reads the status with no delay until IsDownloading reports a

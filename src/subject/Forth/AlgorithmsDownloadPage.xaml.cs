@@ -32,7 +32,7 @@ namespace MyVTUCSE.subject.Forth
             await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
-                var file = manager.CreateDownloadFile(FileName);
+                var file = File = manager.CreateDownloadFile(FileName);
                
                 manager.Start(file, true);
                 // Busy-polls the file status on a thread-pool thread with no delay; the loop ends
@@ -79,8 +79,7 @@ namespace MyVTUCSE.subject.Forth
         }
         public void AbortDownloading()
         {
-            // Aborts the File field, which DownloadFile never sets; the started file lives only in
-            // a local.
+            // Aborts the file that DownloadFile started last.
             CrossDownloadManager.Current.Abort(File);
         }
         void TapGestureRecognizer_Tapped(object sender, EventArgs e)

@@ -31,7 +31,7 @@ namespace MyVTUCSE.subject.Forth
             await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
-                var file = manager.CreateDownloadFile(FileName);
+                var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
                 isDownloading = true;
                 // Busy-polls the file status on a pool thread until it reaches a terminal state;

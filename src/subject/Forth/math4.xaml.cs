@@ -39,7 +39,7 @@ namespace MyVTUCSE.subject.Forth
 
             await Task.Run(() => {
                 var manager = CrossDownloadManager.Current;
-                var file = manager.CreateDownloadFile(FileName);
+                var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
 
                 isDownloading = true;

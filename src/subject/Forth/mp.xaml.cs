@@ -40,7 +40,7 @@ namespace MyVTUCSE.subject.Forth
             {
                 var downloadManager = CrossDownloadManager.Current;
 
-                var file = downloadManager.CreateDownloadFile(FileName);
+                var file = File = downloadManager.CreateDownloadFile(FileName);
 
                 downloadManager.Start(file, true);
 

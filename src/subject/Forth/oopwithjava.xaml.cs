@@ -38,7 +38,7 @@ namespace MyVTUCSE.subject.Forth
    
 
                 var downloadManager = CrossDownloadManager.Current;
-                var file = downloadManager.CreateDownloadFile(FileName);
+                var file = File = downloadManager.CreateDownloadFile(FileName);
                 downloadManager.Start(file,true);
 
                 isDownloading = true;

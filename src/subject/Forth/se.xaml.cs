@@ -12,8 +12,7 @@ namespace MyVTUCSE.subject.Forth
 	public partial class se : ContentPage
 	{
         /// <summary>
-        /// Never assigned in this class, so AbortDownloading passes whatever a caller stored here,
-        /// or null.
+        /// The file that DownloadFile started last, which AbortDownloading aborts.
         /// </summary>
         public IDownloadFile File;
         bool isDownloading = true;
@@ -42,7 +41,7 @@ namespace MyVTUCSE.subject.Forth
                  //Get the Current instance of the DownloadManager.
                  var downloadManager = CrossDownloadManager.Current;
                  //Create the file
-                 var file = downloadManager.CreateDownloadFile(FileName);
+                 var file = File = downloadManager.CreateDownloadFile(FileName);
                  //Start the download
                  downloadManager.Start(file, true);
 

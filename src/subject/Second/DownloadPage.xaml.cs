@@ -36,7 +36,7 @@ namespace MyVTUCSE.subject.Second
             await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
-                var file = manager.CreateDownloadFile(FileName);
+                var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
 
                 isDownloading = true;

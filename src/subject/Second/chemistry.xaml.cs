@@ -46,9 +46,7 @@ namespace MyVTUCSE.subject.Second
 
 				var DownloadManager = CrossDownloadManager.Current;
 
-				// This local shadows the File field, so AbortDownloading never sees the file
-				// started here.
-				var File = DownloadManager.CreateDownloadFile(FileName);
+				File = DownloadManager.CreateDownloadFile(FileName);
 
 						DownloadManager.Start(File, true);
 						isDownloading = true;

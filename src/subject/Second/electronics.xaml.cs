@@ -30,7 +30,7 @@ namespace MyVTUCSE.subject.Second
             await Task.Run(() =>
             {
                 var downloadManager = CrossDownloadManager.Current;
-                var file = downloadManager.CreateDownloadFile(FileName);
+                var file = File = downloadManager.CreateDownloadFile(FileName);
                 downloadManager.Start(file, true);
                 this.isDownloading = true;
                 // The loop exits only once IsDownloading returns false: on COMPLETED, CANCELED or
@@ -75,8 +75,7 @@ namespace MyVTUCSE.subject.Second
         }
         public void AbortDownloading()
         {
-            // Aborts the File field, which DownloadFile never assigns; that method only uses a
-            // local file.
+            // Aborts the file that DownloadFile started last.
             CrossDownloadManager.Current.Abort(File);
         }
 

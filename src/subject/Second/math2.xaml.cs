@@ -38,7 +38,7 @@ namespace MyVTUCSE.subject.Second
                 // and the loop below polls status until it leaves INITIALIZED, PENDING, RUNNING or
                 // PAUSED.
                 var dlm = CrossDownloadManager.Current;
-                var file = dlm.CreateDownloadFile(FileName);
+                var file = File = dlm.CreateDownloadFile(FileName);
                 dlm.Start(file, true);
 
                 isDownloading = true;

@@ -36,7 +36,7 @@ namespace MyVTUCSE.subject.Third
             await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
-                var file = manager.CreateDownloadFile(FileName);
+                var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file);
                 // Reset first, because an earlier download leaves this false and the loop would
                 // otherwise not run at all.

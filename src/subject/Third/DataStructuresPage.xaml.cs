@@ -31,7 +31,7 @@ namespace MyVTUCSE.subject.Third
             await Task.Run(() =>
             {
                 var downloadManager = CrossDownloadManager.Current;
-                var file = downloadManager.CreateDownloadFile(FileName);
+                var file = File = downloadManager.CreateDownloadFile(FileName);
 
                 downloadManager.Start(file, true);
                 isDownloading = true;

@@ -35,7 +35,7 @@ namespace MyVTUCSE.subject.Third
             await Task.Run(() =>
             {
                 var manager = Plugin.DownloadManager.CrossDownloadManager.Current;
-                var file = manager.CreateDownloadFile(FileName);
+                var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
                 isDownloading = true;
                 // Busy-polls the file status with no delay until it leaves INITIALIZED, PAUSED,
@@ -84,7 +84,7 @@ namespace MyVTUCSE.subject.Third
 
         public void AbortDownloading()
         {
-            // Aborts whatever the public File field holds; DownloadFile never assigns it.
+            // Aborts the file that DownloadFile started last.
             CrossDownloadManager.Current.Abort(File);
         }
 

@@ -39,7 +39,7 @@ namespace MyVTUCSE.subject.Third
                 
 
                 var manager = CrossDownloadManager.Current;
-                var file = manager.CreateDownloadFile(FileName);
+                var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
 
                 isDownloading = true;

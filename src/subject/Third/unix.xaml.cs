@@ -39,7 +39,7 @@ namespace MyVTUCSE.subject.Third
                 //the code that you want to run goes here
 
                 IDownloadManager manager = CrossDownloadManager.Current;
-                IDownloadFile file = manager.CreateDownloadFile(FileName);
+                IDownloadFile file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
 
                 isDownloading = true;
@@ -85,8 +85,7 @@ namespace MyVTUCSE.subject.Third
         }
         public void AbortDownloading()
         {
-            // Aborts the File field, which this class never assigns; DownloadFile works with a
-            // local variable.
+            // Aborts the file that DownloadFile started last.
             CrossDownloadManager.Current.Abort(File);
         }
 
