@@ -70,9 +70,8 @@ namespace FormsHost
         {
             if (command == "back")
             {
-                var page = App.MainPage is MasterDetailPage drawer ? drawer.Detail : App.MainPage;
-                if (page.Navigation.NavigationStack.Count > 1)
-                    page.Navigation.PopAsync();
+                if (Detail.Navigation.NavigationStack.Count > 1)
+                    Detail.Navigation.PopAsync();
             }
             else if (int.TryParse(command, out var number) && number >= 1 && number <= taps.Count)
                 taps[number - 1]();
@@ -90,7 +89,7 @@ namespace FormsHost
         {
             taps.Clear();
             var drawer = App.MainPage as MasterDetailPage;
-            var page = drawer?.Detail ?? App.MainPage;
+            var page = Detail;
             if (page is NavigationPage navigation)
                 page = navigation.CurrentPage;
             var lines = new List<string> { $"== {page.Title} ==" };
@@ -103,6 +102,11 @@ namespace FormsHost
             Walk(page, lines);
             return string.Join(Environment.NewLine, lines) + Environment.NewLine;
         }
+
+        /// <summary>
+        /// The drawer's Detail, or the main page where there is no drawer.
+        /// </summary>
+        static Page Detail => App.MainPage is MasterDetailPage drawer ? drawer.Detail : App.MainPage;
 
         static void Enable(Element element)
         {
