@@ -39,7 +39,7 @@ namespace FormsHost
         /// <summary>
         /// Creates the app on the UI thread and starts it, as the phone's app head does.
         /// </summary>
-        public static App Start()
+        public static void Start()
         {
             Invoke(() =>
             {
@@ -55,7 +55,6 @@ namespace FormsHost
                 App = app;
                 app.SendStart();
             });
-            return App;
         }
 
         public static void Invoke(Action action) => ui.Invoke(action);
