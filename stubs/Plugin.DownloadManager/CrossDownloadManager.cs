@@ -1,6 +1,7 @@
 // Stand-in for the Plugin.DownloadManager package, which is not served here. It fetches each file
 // with HttpClient, which takes its proxy from http_proxy, and writes it under the URL's last
-// segment into the folder "downloads" in the working directory.
+// segment into the folder "downloads" in the working directory. Like a phone's download manager it
+// goes on with a started transfer when the page stops waiting, and the process lasts until it ends.
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -40,7 +41,8 @@ namespace Plugin.DownloadManager
             lock (queue)
                 queue.Add(download);
             download.SetStatus(DownloadFileStatus.PENDING);
-            Task.Run(() => Fetch(download));
+            // A foreground thread waits for each transfer, so the process ends only once it has.
+            new Thread(() => Fetch(download).Wait()).Start();
         }
 
         public void Abort(IDownloadFile file)
