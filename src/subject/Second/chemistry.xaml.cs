@@ -46,15 +46,15 @@ namespace MyVTUCSE.subject.Second
 
 				var DownloadManager = CrossDownloadManager.Current;
 
-				File = DownloadManager.CreateDownloadFile(FileName);
+				var file = File = DownloadManager.CreateDownloadFile(FileName);
 
-						DownloadManager.Start(File, true);
+						DownloadManager.Start(file, true);
 						isDownloading = true;
 						// Polls Status with no delay until it reaches COMPLETED, CANCELED or
 						// FAILED, spinning one worker thread for the whole download.
 						while (isDownloading)
 						{
-							isDownloading = IsDownloading(File);
+							isDownloading = IsDownloading(file);
 						}
 
 			});
