@@ -11,7 +11,6 @@ namespace MyVTUCSE.subject.First
 	public partial class civil : ContentPage
 	{
 		public IDownloadFile File;
-		bool isDownloading=true;
 
 		public civil()
 		{
@@ -36,7 +35,7 @@ namespace MyVTUCSE.subject.First
 				var manager=CrossDownloadManager.Current;
 				var file = File = manager.CreateDownloadFile(FileName);
 				manager.Start(file, true);
-				isDownloading=true;
+				var isDownloading = true;
 				// Busy-polls the file's status on a pool thread, with no delay between checks,
 				// until it reaches a final state; PAUSED counts as still downloading, so a paused
 				// download keeps this loop spinning.

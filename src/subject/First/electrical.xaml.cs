@@ -11,7 +11,6 @@ namespace MyVTUCSE.subject.First
 	public partial class electrical : ContentPage
 	{
 		public IDownloadFile File;
-		bool isDownloading = true;
 		public electrical()
 		{
 			InitializeComponent();
@@ -31,7 +30,7 @@ namespace MyVTUCSE.subject.First
 				var manager = CrossDownloadManager.Current;
 				var file = File = manager.CreateDownloadFile(FileName);
 				manager.Start(file, true);
-				isDownloading = true;
+				var isDownloading = true;
 				// This loop polls the status with no pause until the file reaches COMPLETED,
 				// CANCELED or FAILED; a paused download keeps it spinning.
 				while (isDownloading)

@@ -30,7 +30,7 @@ namespace MyVTUCSE.subject.First
                 var downloadManager = CrossDownloadManager.Current;
                 var file = File = downloadManager.CreateDownloadFile(FileName);
                 downloadManager.Start(file, true);
-                isDownloading = true;
+                var isDownloading = true;
                 // Busy-waits on a pool thread, polling the status with no delay until it leaves
                 // INITIALIZED, PENDING, RUNNING or PAUSED; a download that stays PAUSED keeps this
                 // loop spinning.
@@ -49,7 +49,6 @@ namespace MyVTUCSE.subject.First
             // an active status.
             await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
         }
-        bool isDownloading = true;
         /// <summary>
         /// Reports true while the download is still active; a null file counts as not downloading.
         /// </summary>

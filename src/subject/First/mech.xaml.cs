@@ -10,7 +10,6 @@ namespace MyVTUCSE.subject.First
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class mech : ContentPage
     {
-        private bool isDownloading = true;
         public IDownloadFile File;
         public mech()
         {
@@ -36,7 +35,7 @@ namespace MyVTUCSE.subject.First
 
                 var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
-                isDownloading = true;
+                var isDownloading = true;
                 // Busy-waits on a pool thread until the status leaves the active set; PAUSED
                 // counts as active, so a paused download keeps this loop spinning.
                 while (isDownloading)

@@ -10,7 +10,6 @@ namespace MyVTUCSE.subject.First
     public partial class physics : ContentPage
     {
         public IDownloadFile File;
-        bool isDownloading = true;
         public physics()
         {
             InitializeComponent();
@@ -32,7 +31,7 @@ namespace MyVTUCSE.subject.First
                 var manager = CrossDownloadManager.Current;
                 var file1 = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file1, true);
-                isDownloading = true;
+                var isDownloading = true;
                 // The loop re-reads the status with no delay until IsDownloading reports a
                 // finished state; it never ends while the status stays paused.
                 while (isDownloading)

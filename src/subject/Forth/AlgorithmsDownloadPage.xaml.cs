@@ -11,8 +11,6 @@ namespace MyVTUCSE.subject.Forth
     public partial class AlgorithmsDownloadPage : ContentPage
     {
         public IDownloadFile File;
-     
-        private bool isDownloading = true;
 
         public AlgorithmsDownloadPage()
         {
@@ -27,8 +25,8 @@ namespace MyVTUCSE.subject.Forth
         {
             // Yields first so the tap handler returns before the download setup runs.
             await Task.Yield();
-            // Reset before each download, since the previous poll loop leaves it false.
-            isDownloading = true;
+            // One flag per download, so another download's loop can't end this one.
+            var isDownloading = true;
             await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;

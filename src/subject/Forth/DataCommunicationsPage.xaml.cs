@@ -12,7 +12,6 @@ namespace MyVTUCSE.subject.Forth
     public partial class DataCommunicationsPage : ContentPage
     {
         public IDownloadFile File;
-        bool isDownloading = true;
 
         public DataCommunicationsPage()
         {
@@ -33,7 +32,7 @@ namespace MyVTUCSE.subject.Forth
                 var manager = CrossDownloadManager.Current;
                 var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
-                isDownloading = true;
+                var isDownloading = true;
                 // Busy-polls the file status on a pool thread until it reaches a terminal state;
                 // the loop ends only on CANCELED, COMPLETED or FAILED, so a PAUSED file keeps it
                 // spinning.

@@ -12,8 +12,6 @@ namespace MyVTUCSE.subject.Forth
     {
         public IDownloadFile File;
 
-        private bool isDownloading = true;
-
         public math4()
         {
             InitializeComponent();
@@ -42,7 +40,7 @@ namespace MyVTUCSE.subject.Forth
                 var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
 
-                isDownloading = true;
+                var isDownloading = true;
                 while (isDownloading)
                 {
                     // Polls the status in a tight loop with no delay, so this worker thread stays

@@ -10,7 +10,6 @@ namespace MyVTUCSE.subject.Forth
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MicroprocessorPage : ContentPage
     {
-        bool isDownloading = true;
         public IDownloadFile File;
         public MicroprocessorPage()
         {
@@ -44,7 +43,7 @@ namespace MyVTUCSE.subject.Forth
 
                 downloadManager.Start(file, true);
 
-                isDownloading = true;
+                var isDownloading = true;
 
                 // Spins until the status leaves INITIALIZED, PAUSED, PENDING and RUNNING; a paused
                 // download keeps this thread looping with no delay or timeout.

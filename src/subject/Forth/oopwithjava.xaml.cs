@@ -12,7 +12,6 @@ namespace MyVTUCSE.subject.Forth
     public partial class oopwithjava : ContentPage
     {
         public IDownloadFile File;
-        bool isDownloading = true;
         public oopwithjava()
         {
             InitializeComponent();
@@ -41,7 +40,7 @@ namespace MyVTUCSE.subject.Forth
                 var file = File = downloadManager.CreateDownloadFile(FileName);
                 downloadManager.Start(file,true);
 
-                isDownloading = true;
+                var isDownloading = true;
                 // Busy-waits with no delay, re-reading the status until it reaches COMPLETED,
                 // CANCELED or FAILED; a PAUSED download keeps this loop spinning.
                 while (isDownloading)

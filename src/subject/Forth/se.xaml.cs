@@ -15,7 +15,6 @@ namespace MyVTUCSE.subject.Forth
         /// The file that DownloadFile started last, which AbortDownloading aborts.
         /// </summary>
         public IDownloadFile File;
-        bool isDownloading = true;
 
         public se()
 		{
@@ -45,7 +44,7 @@ namespace MyVTUCSE.subject.Forth
                  //Start the download
                  downloadManager.Start(file, true);
 
-                 isDownloading = true;
+                 var isDownloading = true;
                  // Spins with no delay until the file reaches COMPLETED, CANCELED or FAILED, so
                  // the alert shows on failure too.
                  while (isDownloading)

@@ -15,7 +15,6 @@ namespace MyVTUCSE.subject.Second
     public partial class DownloadPage : ContentPage
     {
         public IDownloadFile File;
-        bool isDownloading = true;
         public DownloadPage()
         {
             InitializeComponent();
@@ -39,7 +38,7 @@ namespace MyVTUCSE.subject.Second
                 var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
 
-                isDownloading = true;
+                var isDownloading = true;
                 // Busy-polls the status on a worker thread until it leaves INITIALIZED, PAUSED,
                 // PENDING or RUNNING, so a paused download keeps this loop spinning.
                 while (isDownloading)

@@ -15,8 +15,6 @@ namespace MyVTUCSE.subject.Second
     {
         public IDownloadFile File;
 
-        bool isDownloading = true;
-
         public chemistry()
 		{
 			InitializeComponent();
@@ -49,7 +47,7 @@ namespace MyVTUCSE.subject.Second
 				var file = File = DownloadManager.CreateDownloadFile(FileName);
 
 						DownloadManager.Start(file, true);
-						isDownloading = true;
+						var isDownloading = true;
 						// Polls Status with no delay until it reaches COMPLETED, CANCELED or
 						// FAILED, spinning one worker thread for the whole download.
 						while (isDownloading)

@@ -11,7 +11,6 @@ namespace MyVTUCSE.subject.Second
     public partial class electronics : ContentPage
     {
         public IDownloadFile File;
-        private bool isDownloading = true;
         public electronics()
         {
             InitializeComponent();
@@ -32,13 +31,13 @@ namespace MyVTUCSE.subject.Second
                 var downloadManager = CrossDownloadManager.Current;
                 var file = File = downloadManager.CreateDownloadFile(FileName);
                 downloadManager.Start(file, true);
-                this.isDownloading = true;
+                var isDownloading = true;
                 // The loop exits only once IsDownloading returns false: on COMPLETED, CANCELED or
                 // FAILED, or a null file. PAUSED keeps it spinning, so a paused download holds
                 // this loop until it resumes or ends.
-                while (this.isDownloading)
+                while (isDownloading)
                 {
-                    this.isDownloading = IsDownloading(file);
+                    isDownloading = IsDownloading(file);
                 }
             });
             // Runs after the background loop ends, whatever the final status, so the success alert

@@ -10,7 +10,6 @@ namespace MyVTUCSE.subject.Second
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class math2 : ContentPage
     {
-        private bool isDownloading = true;
         public IDownloadFile File;
 
         public math2()
@@ -41,7 +40,7 @@ namespace MyVTUCSE.subject.Second
                 var file = File = dlm.CreateDownloadFile(FileName);
                 dlm.Start(file, true);
 
-                isDownloading = true;
+                var isDownloading = true;
                 while (isDownloading)
                 {
                     isDownloading = IsDownloading(file);

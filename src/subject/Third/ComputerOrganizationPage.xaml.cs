@@ -13,8 +13,6 @@ namespace MyVTUCSE.subject.Third
     {
         public IDownloadFile File;
 
-        bool isDownloading = true;
-
         public ComputerOrganizationPage()
         {
             
@@ -38,9 +36,8 @@ namespace MyVTUCSE.subject.Third
                 var manager = CrossDownloadManager.Current;
                 var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file);
-                // Reset first, because an earlier download leaves this false and the loop would
-                // otherwise not run at all.
-                isDownloading = true;
+                // One flag per download, so another download's loop can't end this one.
+                var isDownloading = true;
                 while (isDownloading)
                 {
                     isDownloading = IsDownloading(file);

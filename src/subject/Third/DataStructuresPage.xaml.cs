@@ -12,7 +12,6 @@ namespace MyVTUCSE.subject.Third
     public partial class DataStructuresPage : ContentPage
     {
         public IDownloadFile File;
-        private bool isDownloading = true;
         public DataStructuresPage()
         {
             InitializeComponent();
@@ -34,7 +33,7 @@ namespace MyVTUCSE.subject.Third
                 var file = File = downloadManager.CreateDownloadFile(FileName);
 
                 downloadManager.Start(file, true);
-                isDownloading = true;
+                var isDownloading = true;
                 // Polls the status in a tight loop on a pool thread until the download leaves a
                 // waiting or running state; completed, canceled and failed all end the loop the
                 // same way.

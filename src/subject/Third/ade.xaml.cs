@@ -12,7 +12,6 @@ namespace MyVTUCSE.subject.Third
     public partial class ade : ContentPage
     {
         public IDownloadFile File;
-        bool isDownloading = true;
         public ade()
         {
             InitializeComponent();
@@ -34,7 +33,7 @@ namespace MyVTUCSE.subject.Third
                 // Stored so AbortDownloading can target the most recent file; a second tap
                 // overwrites it.
                 File = file;
-                isDownloading = true;
+                var isDownloading = true;
                 manager.Start(file, true);
                 // Polls the status with no delay until it leaves the active states, keeping a pool
                 // thread busy for the whole download; PAUSED still counts as active, so a paused

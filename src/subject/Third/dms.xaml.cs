@@ -11,7 +11,6 @@ namespace MyVTUCSE.subject.Third
     public partial class dms : ContentPage
     {
         public IDownloadFile File;
-        bool isDownloading = true;
         public dms()
         {
             InitializeComponent();
@@ -25,7 +24,7 @@ namespace MyVTUCSE.subject.Third
 
         /// <summary>
         /// Runs from tap handlers as async void, so an exception escaping it is not observed by the
-        /// caller; two taps start two overlapping runs sharing the isDownloading field.
+        /// caller; two taps start two overlapping runs, each with its own isDownloading flag.
         /// </summary>
         public async void DownloadFile(string FileName)
         {
@@ -37,7 +36,7 @@ namespace MyVTUCSE.subject.Third
                 var manager = Plugin.DownloadManager.CrossDownloadManager.Current;
                 var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
-                isDownloading = true;
+                var isDownloading = true;
                 // Busy-polls the file status with no delay until it leaves INITIALIZED, PAUSED,
                 // PENDING or RUNNING.
                 while (isDownloading)

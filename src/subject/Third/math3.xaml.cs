@@ -14,7 +14,6 @@ namespace MyVTUCSE.subject.Third
         
 
         public IDownloadFile File;
-        bool isDownloading = true;
         public math3()
         {
              
@@ -42,7 +41,7 @@ namespace MyVTUCSE.subject.Third
                 var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
 
-                isDownloading = true;
+                var isDownloading = true;
                 // Polls Status with no delay on a thread-pool thread until IsDownloading reports a
                 // terminal state, so the UI updates below run only after the file has finished,
                 // failed or been cancelled.

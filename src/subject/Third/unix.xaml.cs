@@ -11,7 +11,6 @@ namespace MyVTUCSE.subject.Third
 	public partial class unix : ContentPage
 	{
         public IDownloadFile File;
-        private bool isDownloading = true;
         public unix ()
 		{
 			InitializeComponent ();
@@ -42,7 +41,7 @@ namespace MyVTUCSE.subject.Third
                 IDownloadFile file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
 
-                isDownloading = true;
+                var isDownloading = true;
                 // Busy-waits with no delay until the status leaves INITIALIZED, PENDING, RUNNING
                 // or PAUSED, so a paused download keeps this loop spinning.
                 while (isDownloading)
