@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using FormsHost;
 using MyVTUCSE.subject.First;
+using MyVTUCSE.subject.Second;
 using Plugin.DownloadManager.Abstractions;
 using Xamarin.Forms;
 using Xunit;
@@ -12,6 +13,7 @@ namespace MyVTUCSE.Tests
     public class DownloadTests : IClassFixture<NotesServerFixture>
     {
         const string Stored = "(alert) Success: Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS [OK]";
+        const string Failed = "(alert) Failed: The file could not be downloaded [OK]";
         readonly NotesServerFixture server;
 
         public DownloadTests(NotesServerFixture server)
@@ -36,50 +38,85 @@ namespace MyVTUCSE.Tests
 
             Assert.Contains("(toast) Downloading...", output.ToString());
             Assert.Equal(notes, File.ReadAllBytes("downloads/Physics.pdf"));
-            AssertFinished((physics)Steps.CurrentPage, output);
+            AssertFinished((physics)Steps.CurrentPage, output, Stored);
             Assert.Equal(DownloadFileStatus.COMPLETED, ((physics)Steps.CurrentPage).File.Status);
         }
 
         [Fact]
-        public void AbortDownloadingCancelsTheRunningDownload()
+        public void AbortDownloadingCancelsTheRunningDownloadAndTheOtherPartGoesOn()
         {
-            server.Serve("civil_Part1.pdf", new byte[10]);
+            var notes = new byte[10_000];
+            new Random(3).NextBytes(notes);
+            server.Serve("Chem_Part1.pdf", notes);
+            server.Serve("Chem_Part2.pdf", new byte[10]);
+            Directory.CreateDirectory("downloads");
+            File.Delete("downloads/Chem_Part1.pdf");
             var output = Steps.Start();
-            Steps.Tap("CIVIL ENGINEERING");
+            Steps.Tap("Second.png");
             Host.WaitIdle();
-            var page = (civil)Steps.CurrentPage;
-            // A stopped server takes the request and never answers, so the download keeps running.
+            Steps.Tap("ENGINEERING CHEMISTRY");
+            Host.WaitIdle();
+            var page = (chemistry)Steps.CurrentPage;
+            // A stopped server takes the requests and never answers, so the downloads keep running.
             Steps.Run("kill", $"-STOP {server.Server.Id}");
             try
             {
                 Steps.Tap("oneone.jpg");
                 Steps.WaitUntil(() => page.File?.Status == DownloadFileStatus.RUNNING);
+                var first = page.File;
+                Steps.Tap("oneone.jpg");
+                Steps.WaitUntil(() => page.File != first && page.File.Status == DownloadFileStatus.RUNNING);
 
                 Host.Invoke(page.AbortDownloading);
 
                 Assert.Equal(DownloadFileStatus.CANCELED, page.File.Status);
-                Host.WaitIdle();
-                AssertFinished(page, output);
+                Steps.WaitUntil(() => output.ToString().Contains(Failed));
+                Assert.Equal(DownloadFileStatus.RUNNING, first.Status);
+                Assert.DoesNotContain(Stored, output.ToString());
             }
             finally
             {
                 Steps.Run("kill", $"-CONT {server.Server.Id}");
             }
+            Host.WaitIdle();
+            AssertFinished(page, output, Stored);
+            Assert.Equal(notes, File.ReadAllBytes("downloads/Chem_Part1.pdf"));
         }
 
         [Fact]
-        public void AFileTheServerLacksFailsAndThePageFinishes()
+        public void AFileTheServerLacksFailsOnEverySubjectPage()
         {
+            foreach (var served in Directory.GetFiles(server.Folder, "*", SearchOption.AllDirectories))
+                File.Delete(served);
             var output = Steps.Start();
-            Steps.Tap("ENGINEERING MATHEMATICS-I");
-            Host.WaitIdle();
+            var pages = 0;
+            foreach (var semester in new[] { "First.png", "Second.png", "third.png", "fort.png" })
+            {
+                Steps.Tap(semester);
+                Host.WaitIdle();
+                string screen = null;
+                Host.Invoke(() => screen = Host.Screen());
+                var subjects = screen.Split(Environment.NewLine).SkipWhile(l => l != "--").Where(l => l.StartsWith("[")).Select(l => l.Substring(l.IndexOf(']') + 2));
+                foreach (var subject in subjects.ToList())
+                {
+                    Steps.Tap(subject);
+                    Host.WaitIdle();
+                    output.GetStringBuilder().Clear();
 
-            Steps.Tap("oneone.jpg");
-            Host.WaitIdle();
+                    Steps.Tap("one.jpg");
+                    Host.WaitIdle();
 
-            var page = (math1)Steps.CurrentPage;
-            Assert.Equal(DownloadFileStatus.FAILED, page.File.Status);
-            AssertFinished(page, output);
+                    var page = (ContentPage)Steps.CurrentPage;
+                    IDownloadFile file = ((dynamic)page).File;
+                    Assert.Equal(DownloadFileStatus.FAILED, file.Status);
+                    AssertFinished(page, output, Failed);
+                    Assert.DoesNotContain(Stored, output.ToString());
+                    Host.Command("back");
+                    Host.WaitIdle();
+                    pages++;
+                }
+            }
+            Assert.Equal(21, pages);
         }
 
         [Fact]
@@ -100,14 +137,14 @@ namespace MyVTUCSE.Tests
             }
         }
 
-        static void AssertFinished(ContentPage page, StringWriter output)
+        static void AssertFinished(ContentPage page, StringWriter output, string alert)
         {
             Host.Invoke(() =>
             {
                 Assert.False(page.FindByName<ActivityIndicator>("activityIndicator").IsVisible);
                 Assert.False(page.FindByName<StackLayout>("DownlaodName").IsVisible);
             });
-            Assert.Contains(Stored, output.ToString());
+            Assert.Contains(alert, output.ToString());
         }
 
         class Fixed : IDownloadFile

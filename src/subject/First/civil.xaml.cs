@@ -30,7 +30,7 @@ namespace MyVTUCSE.subject.First
 		public async void DownloadFile(string FileName)
 		{
 			await Task.Yield();
-			await Task.Run(() =>
+			var status = await Task.Run(() =>
 			{
 				var manager=CrossDownloadManager.Current;
 				var file = File = manager.CreateDownloadFile(FileName);
@@ -43,15 +43,19 @@ namespace MyVTUCSE.subject.First
 				{
 					isDownloading=IsDownloading(file);
 				}
+				return file.Status;
 			});
 
 			// Runs after the background loop ends, so the indicator hides on COMPLETED, CANCELED
-			// and FAILED alike, and the success alert is shown in every case.
+			// and FAILED alike; the success alert is shown only for COMPLETED.
 			activityIndicator.IsRunning = false;
 			DownlaodName.IsVisible=false;
 			activityIndicator.IsVisible=false;
 
-			await DisplayAlert("Success", $"Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+			if (status == DownloadFileStatus.COMPLETED)
+				await DisplayAlert("Success", $"Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+			else
+				await DisplayAlert("Failed", "The file could not be downloaded", "OK");
 		}
 
 		public bool IsDownloading(IDownloadFile File)

@@ -25,7 +25,7 @@ namespace MyVTUCSE.subject.First
 			// Task.Yield returns control to the tap handler first, so the spinner and wait message
 			// shown by the caller are drawn before the download work begins.
 			await Task.Yield();
-			await Task.Run(() =>
+			var status = await Task.Run(() =>
 			{
 				var manager = CrossDownloadManager.Current;
 				var file = File = manager.CreateDownloadFile(FileName);
@@ -37,6 +37,7 @@ namespace MyVTUCSE.subject.First
 				{
 					isDownloading = IsDownloading(file);
 				}
+				return file.Status;
 
 			});
 			// These run back on the page's context after the background loop ends, whether the
@@ -44,7 +45,10 @@ namespace MyVTUCSE.subject.First
 			activityIndicator.IsRunning = false;
 			DownlaodName.IsVisible = false;
 			activityIndicator.IsVisible = false;
-			await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+			if (status == DownloadFileStatus.COMPLETED)
+				await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+			else
+				await DisplayAlert("Failed", "The file could not be downloaded", "OK");
 		}
 		public bool IsDownloading(IDownloadFile File)
 		{

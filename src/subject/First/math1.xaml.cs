@@ -25,7 +25,7 @@ namespace MyVTUCSE.subject.First
         public async void DownloadFile(string FileName)
         {
             await Task.Yield();
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var downloadManager = CrossDownloadManager.Current;
                 var file = File = downloadManager.CreateDownloadFile(FileName);
@@ -38,6 +38,7 @@ namespace MyVTUCSE.subject.First
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
             
             });
             // Runs after the awaited Task.Run, back on the calling context, so the controls are
@@ -45,9 +46,12 @@ namespace MyVTUCSE.subject.First
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            // Shown after COMPLETED, CANCELED or FAILED alike, since the loop only ends on leaving
-            // an active status.
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            // The loop only ends on leaving an active status; only COMPLETED is reported as
+            // stored.
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
         /// <summary>
         /// Reports true while the download is still active; a null file counts as not downloading.

@@ -28,7 +28,7 @@ namespace MyVTUCSE.subject.First
 
             // Yields first so the tap handler returns before the download starts.
             await Task.Yield();
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
 
                 var manager = CrossDownloadManager.Current;
@@ -42,6 +42,7 @@ namespace MyVTUCSE.subject.First
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
 
             });
             // Runs after the awaited Task.Run resumes on the calling context, so the indicator and
@@ -49,8 +50,11 @@ namespace MyVTUCSE.subject.First
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            // Shown once the loop ends, whether the download completed, failed or was canceled.
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            // Shown once the loop ends; a failed or canceled download gets the failure alert.
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
 
 

@@ -26,7 +26,7 @@ namespace MyVTUCSE.subject.First
             // Yielding first makes the rest of the method run as a continuation, so the tap
             // handler returns before any download work starts.
             await Task.Yield();
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
                 var file1 = File = manager.CreateDownloadFile(FileName);
@@ -38,6 +38,7 @@ namespace MyVTUCSE.subject.First
                 {
                     isDownloading = IsDownloading(file1);
                 }
+                return file1.Status;
             });
 
             // After the awaited Task.Run these updates resume on the captured context, which lets
@@ -45,9 +46,12 @@ namespace MyVTUCSE.subject.First
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            // The alert appears for completed, canceled and failed downloads alike, because all
-            // three end the loop.
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            // Completed, canceled and failed downloads all end the loop; only a completed one
+            // gets the success alert.
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
 
         public bool IsDownloading(IDownloadFile File)

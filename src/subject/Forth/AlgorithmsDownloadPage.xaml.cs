@@ -27,7 +27,7 @@ namespace MyVTUCSE.subject.Forth
             await Task.Yield();
             // One flag per download, so another download's loop can't end this one.
             var isDownloading = true;
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
                 var file = File = manager.CreateDownloadFile(FileName);
@@ -41,15 +41,18 @@ namespace MyVTUCSE.subject.Forth
                     isDownloading = IsDownloading(file);
                  
                 }
+                return file.Status;
 
             });
             // Runs after the awaited Task.Run, back on the captured UI context, so the views can
-            // be touched here. The success alert shows even when the download ended as CANCELED or
-            // FAILED.
+            // be touched here. The success alert shows only when the download ended as COMPLETED.
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
         public bool IsDownloading(IDownloadFile File)
         {

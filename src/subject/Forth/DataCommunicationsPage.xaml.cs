@@ -27,7 +27,7 @@ namespace MyVTUCSE.subject.Forth
             // can render before download work starts.
             await Task.Yield();
 
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
                 var file = File = manager.CreateDownloadFile(FileName);
@@ -40,14 +40,18 @@ namespace MyVTUCSE.subject.Forth
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
             });
             // Runs after the awaited Task.Run, back on the captured context, so the UI controls
             // can be touched here.
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            // Shown for every terminal status, including FAILED and CANCELED.
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            // FAILED and CANCELED get the failure alert.
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
 
         /// <summary>

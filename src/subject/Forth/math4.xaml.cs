@@ -26,8 +26,7 @@ namespace MyVTUCSE.subject.Forth
         }
 
         /// <summary>
-        /// Takes a full URL, not a file name; success is reported even when the download failed or
-        /// was canceled.
+        /// Takes a full URL, not a file name; success is reported only when the download completed.
         /// </summary>
         public async void DownloadFile(string FileName)
         {
@@ -35,7 +34,7 @@ namespace MyVTUCSE.subject.Forth
             // the caller can render first.
             await Task.Yield();
 
-            await Task.Run(() => {
+            var status = await Task.Run(() => {
                 var manager = CrossDownloadManager.Current;
                 var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
@@ -48,6 +47,7 @@ namespace MyVTUCSE.subject.Forth
                     // ends the loop at once.
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
             });
 
             // After the awaited Task.Run the method resumes on the captured UI context, so these
@@ -55,7 +55,10 @@ namespace MyVTUCSE.subject.Forth
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible= false;
             activityIndicator.IsVisible = false;
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
 
         public bool IsDownloading(IDownloadFile File)

@@ -35,7 +35,7 @@ namespace MyVTUCSE.subject.Forth
             // indicator and toast from the handler go out first.
             await Task.Yield();
 
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var downloadManager = CrossDownloadManager.Current;
 
@@ -51,14 +51,18 @@ namespace MyVTUCSE.subject.Forth
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
             });
-            // Reached after the loop ends, whether the file completed, was canceled or failed, so
-            // the success alert shows for every outcome.
+            // Reached after the loop ends, whether the file completed, was canceled or failed; the
+            // success alert shows only for a completed file.
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
 
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
 
         }
         public bool IsDownloading(IDownloadFile File)

@@ -32,7 +32,7 @@ namespace MyVTUCSE.subject.Forth
             await Task.Yield();
             // The status loop runs on a worker thread so the UI stays live; the code after this
             // await touches controls, so it depends on resuming on the UI thread.
-            await Task.Run(async () =>
+            var status = await Task.Run(async () =>
             {
    
 
@@ -47,13 +47,17 @@ namespace MyVTUCSE.subject.Forth
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
             });
 
             activityIndicator.IsRunning = false;
    
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
         public bool IsDownloading(IDownloadFile File)
         {

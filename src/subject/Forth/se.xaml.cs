@@ -35,7 +35,7 @@ namespace MyVTUCSE.subject.Forth
 
             // Polling runs on a pool thread so the busy loop does not freeze the page; the UI
             // changes below run after it ends.
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
              {
                  //Get the Current instance of the DownloadManager.
                  var downloadManager = CrossDownloadManager.Current;
@@ -45,12 +45,13 @@ namespace MyVTUCSE.subject.Forth
                  downloadManager.Start(file, true);
 
                  var isDownloading = true;
-                 // Spins with no delay until the file reaches COMPLETED, CANCELED or FAILED, so
-                 // the alert shows on failure too.
+                 // Spins with no delay until the file reaches COMPLETED, CANCELED or FAILED, and
+                 // hands that status to the alert.
                  while (isDownloading)
                  {
                      isDownloading = IsDownloading(file);
                  }
+                 return file.Status;
              } 
              );
 
@@ -58,7 +59,10 @@ namespace MyVTUCSE.subject.Forth
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
 
-            await this.DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await this.DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await this.DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
         /// <summary>
         /// PAUSED counts as still downloading, so a paused file keeps the caller waiting.

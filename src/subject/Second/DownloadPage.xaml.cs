@@ -32,7 +32,7 @@ namespace MyVTUCSE.subject.Second
             // Yields first so the tap handler returns before the download work starts; the rest
             // then runs as an async void, so exceptions are not observed by the caller.
             await Task.Yield();
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
                 var file = File = manager.CreateDownloadFile(FileName);
@@ -45,17 +45,21 @@ namespace MyVTUCSE.subject.Second
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
 
 
             });
 
-            // Runs after the poll loop ends whether the file COMPLETED, was CANCELED or FAILED, so
-            // the success alert shows in every case.
+            // Runs after the poll loop ends whether the file COMPLETED, was CANCELED or FAILED; the
+            // success alert shows only for COMPLETED.
             activityIndicator.IsRunning = false;
 
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
 
         }
         public bool IsDownloading(IDownloadFile File)

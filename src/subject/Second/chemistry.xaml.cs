@@ -39,7 +39,7 @@ namespace MyVTUCSE.subject.Second
 
 			await Task.Yield();
 
-			await Task.Run(() =>
+			var status = await Task.Run(() =>
 			{
 
 				var DownloadManager = CrossDownloadManager.Current;
@@ -54,12 +54,16 @@ namespace MyVTUCSE.subject.Second
 						{
 							isDownloading = IsDownloading(file);
 						}
+						return file.Status;
 
 			});
 			activityIndicator.IsRunning = false;
 			DownlaodName.IsVisible = false;
 			activityIndicator.IsVisible = false;
-			await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+			if (status == DownloadFileStatus.COMPLETED)
+				await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+			else
+				await DisplayAlert("Failed", "The file could not be downloaded", "OK");
 		}
 
 		public bool IsDownloading(IDownloadFile File)

@@ -26,7 +26,7 @@ namespace MyVTUCSE.subject.Second
             // Yield lets the tap handler return first, so the indicator shown by the caller can
             // appear before the wait starts.
             await Task.Yield();
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var downloadManager = CrossDownloadManager.Current;
                 var file = File = downloadManager.CreateDownloadFile(FileName);
@@ -39,13 +39,17 @@ namespace MyVTUCSE.subject.Second
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
             });
-            // Runs after the background loop ends, whatever the final status, so the success alert
-            // also shows for canceled or failed downloads.
+            // Runs after the background loop ends, whatever the final status; canceled or failed
+            // downloads get the failure alert.
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
 
         public bool IsDownloading(IDownloadFile File)

@@ -31,7 +31,7 @@ namespace MyVTUCSE.subject.Second
         {
             await Task.Yield();
 
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 // The download runs off the UI thread; Start's second argument is passed as true,
                 // and the loop below polls status until it leaves INITIALIZED, PENDING, RUNNING or
@@ -45,6 +45,7 @@ namespace MyVTUCSE.subject.Second
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
             });
             // These UI updates come after the awaited Task.Run, so they resume on the captured
             // context rather than the worker thread.
@@ -52,7 +53,10 @@ namespace MyVTUCSE.subject.Second
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
 
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
 
         public bool IsDownloading(IDownloadFile File)

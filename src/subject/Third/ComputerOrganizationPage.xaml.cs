@@ -31,7 +31,7 @@ namespace MyVTUCSE.subject.Third
             await Task.Yield();
             // The polling loop runs on a worker thread so the page stays responsive; the lines
             // after this await resume on the UI context, where the indicator can be touched.
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
                 var file = File = manager.CreateDownloadFile(FileName);
@@ -42,11 +42,15 @@ namespace MyVTUCSE.subject.Third
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
             });
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
 
         }
 

@@ -27,7 +27,7 @@ namespace MyVTUCSE.subject.Third
             // Task.Yield makes the tap handler return before any download work starts, so the
             // waiting indicator shown by the caller can render first.
             await Task.Yield();
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var downloadManager = CrossDownloadManager.Current;
                 var file = File = downloadManager.CreateDownloadFile(FileName);
@@ -41,13 +41,17 @@ namespace MyVTUCSE.subject.Third
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
             });
             // These run back on the calling context after the await, so the indicator is hidden
-            // there; the alert follows even when the download failed or was canceled.
+            // there; the alert then says whether the file was stored.
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
 
         public bool IsDownloading(IDownloadFile File)

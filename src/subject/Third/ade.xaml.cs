@@ -26,7 +26,7 @@ namespace MyVTUCSE.subject.Third
             // Task.Yield makes the rest of the method run as a continuation rather than finishing
             // synchronously inside the tap handler.
             await Task.Yield();
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
                 var file = manager.CreateDownloadFile(FileName);
@@ -43,13 +43,17 @@ namespace MyVTUCSE.subject.Third
                     isDownloading = IsDownloading(file);
 
                 }              
+                return file.Status;
             });
             // Runs after the await on the captured context, which lets these view updates and the
             // alert happen after the loop has ended.
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
         /// <summary>
         /// True only while the file is initialized, pending, running or paused; a null file counts

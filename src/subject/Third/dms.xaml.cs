@@ -31,7 +31,7 @@ namespace MyVTUCSE.subject.Third
             // Yield lets the tap handler return and the busy indicator render before the download
             // work is queued.
             await Task.Yield();
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 var manager = Plugin.DownloadManager.CrossDownloadManager.Current;
                 var file = File = manager.CreateDownloadFile(FileName);
@@ -44,6 +44,7 @@ namespace MyVTUCSE.subject.Third
                     isDownloading = IsDownloading(file);
 
                 }
+                return file.Status;
             });
             // Runs after the await, back on the captured UI context, so the indicator and label
             // can be hidden here.
@@ -51,9 +52,11 @@ namespace MyVTUCSE.subject.Third
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
 
-            // The same success alert is shown whether the download completed, was canceled or
-            // failed.
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            // The success alert is shown only when the download completed.
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
 
         public bool IsDownloading(IDownloadFile File)

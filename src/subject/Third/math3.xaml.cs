@@ -33,7 +33,7 @@ namespace MyVTUCSE.subject.Third
             // Yield returns control to the tap handler first, so the busy indicator set there can
             // render before the download begins.
             await System.Threading.Tasks.Task.Yield();
-            await System.Threading.Tasks.Task.Run(() =>
+            var status = await System.Threading.Tasks.Task.Run(() =>
             {
                 
 
@@ -49,6 +49,7 @@ namespace MyVTUCSE.subject.Third
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
 
 
 
@@ -58,7 +59,10 @@ namespace MyVTUCSE.subject.Third
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
         public bool IsDownloading(IDownloadFile File)
         {

@@ -33,7 +33,7 @@ namespace MyVTUCSE.subject.Third
             // The polling loop runs on a worker thread so the page stays responsive; the code
             // after the await resumes on the caller's context, so the UI updates below run after
             // the download ends.
-            await Task.Run(() =>
+            var status = await Task.Run(() =>
             {
                 //the code that you want to run goes here
 
@@ -48,13 +48,17 @@ namespace MyVTUCSE.subject.Third
                 {
                     isDownloading = IsDownloading(file);
                 }
+                return file.Status;
             });
 
             activityIndicator.IsRunning = false;
             DownlaodName.IsVisible = false;
             activityIndicator.IsVisible = false;
 
-            await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            if (status == DownloadFileStatus.COMPLETED)
+                await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
+            else
+                await DisplayAlert("Failed", "The file could not be downloaded", "OK");
         }
         public bool IsDownloading(IDownloadFile File)
         {
