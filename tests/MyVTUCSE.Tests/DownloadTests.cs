@@ -64,7 +64,7 @@ namespace MyVTUCSE.Tests
                 Steps.Tap("oneone.jpg");
                 Steps.WaitUntil(() => page.File?.Status == DownloadFileStatus.RUNNING);
                 var first = page.File;
-                Steps.Tap("oneone.jpg");
+                Steps.Tap("oneone.jpg", 1);
                 Steps.WaitUntil(() => page.File != first && page.File.Status == DownloadFileStatus.RUNNING);
 
                 Host.Invoke(page.AbortDownloading);

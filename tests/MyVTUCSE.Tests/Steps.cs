@@ -29,13 +29,14 @@ namespace MyVTUCSE.Tests
         }
 
         /// <summary>
-        /// Taps the first item of the current screen whose line holds the text.
+        /// Taps the first item of the current screen whose line holds the text, or the one after
+        /// as many such items as skip says.
         /// </summary>
-        public static void Tap(string text)
+        public static void Tap(string text, int skip = 0)
         {
             string screen = null;
             Host.Invoke(() => screen = Host.Screen());
-            var line = screen.Split(Environment.NewLine).First(l => l.StartsWith("[") && l.Contains(text));
+            var line = screen.Split(Environment.NewLine).Where(l => l.StartsWith("[") && l.Contains(text)).ElementAt(skip);
             Host.Command(line.Substring(1, line.IndexOf(']') - 1));
         }
 
