@@ -142,7 +142,7 @@ namespace MyVTUCSE.Tests
             Host.Invoke(() =>
             {
                 Assert.False(page.FindByName<ActivityIndicator>("activityIndicator").IsVisible);
-                Assert.False(page.FindByName<StackLayout>("DownlaodName").IsVisible);
+                Assert.False(page.FindByName<StackLayout>("BusyRow").IsVisible);
             });
             Assert.Contains(alert, output.ToString());
         }

@@ -18,7 +18,7 @@ namespace MyVTUCSE.subject.First
 
 			// Hidden until a cover is tapped, although the XAML starts the indicator visible and
 			// running.
-			DownlaodName.IsVisible = false;
+			BusyRow.IsVisible = false;
 			BindingContext = new MainPageViewModel();
 			CrossDownloadManager.Current.CollectionChanged += (sender, e) => { };
 		}
@@ -49,7 +49,7 @@ namespace MyVTUCSE.subject.First
 			// Runs after the background loop ends, so the indicator hides on COMPLETED, CANCELED
 			// and FAILED alike; the success alert is shown only for COMPLETED.
 			activityIndicator.IsRunning = false;
-			DownlaodName.IsVisible=false;
+			BusyRow.IsVisible=false;
 			activityIndicator.IsVisible=false;
 
 			if (status == DownloadFileStatus.COMPLETED)
@@ -88,7 +88,7 @@ namespace MyVTUCSE.subject.First
 		void TapGestureRecognizer_Tapped(object sender, System.EventArgs e)
 		{
 			// Handle the tap
-			DownlaodName.IsVisible=true;
+			BusyRow.IsVisible=true;
 			activityIndicator.IsVisible=true;
 			activityIndicator.IsRunning=true;
 			DependencyService.Get<Toast>().Show($"Downloading...");
@@ -100,7 +100,7 @@ namespace MyVTUCSE.subject.First
 		void TapGestureRecognizer_Tapped_1(object sender, System.EventArgs e)
 		{
 			// Handle the tap
-			DownlaodName.IsVisible=true;
+			BusyRow.IsVisible=true;
 			activityIndicator.IsVisible=true;
 			activityIndicator.IsRunning=true;
 			DependencyService.Get<Toast>().Show($"Downloading...");

@@ -14,7 +14,7 @@ namespace MyVTUCSE.subject.First
 		public electrical()
 		{
 			InitializeComponent();
-			DownlaodName.IsVisible = false;
+			BusyRow.IsVisible = false;
 			BindingContext = new MainPageViewModel();
 			CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
 			{
@@ -43,7 +43,7 @@ namespace MyVTUCSE.subject.First
 			// These run back on the page's context after the background loop ends, whether the
 			// download completed, failed or was canceled.
 			activityIndicator.IsRunning = false;
-			DownlaodName.IsVisible = false;
+			BusyRow.IsVisible = false;
 			activityIndicator.IsVisible = false;
 			if (status == DownloadFileStatus.COMPLETED)
 				await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -83,7 +83,7 @@ namespace MyVTUCSE.subject.First
 		{
 			activityIndicator.IsVisible = true;
 			activityIndicator.IsRunning = true;
-			DownlaodName.IsVisible = true;
+			BusyRow.IsVisible = true;
 			DependencyService.Get<Toast>().Show("Downloading...");
 			string Filename = "http://notes-host.example/wp-content/uploads/2018/10/electrical_Part1.pdf";
 			// Not awaited: the handler returns at once and DownloadFile hides the spinner when it
@@ -94,7 +94,7 @@ namespace MyVTUCSE.subject.First
 		void TapGestureRecognizer_Tapped_1(object sender, System.EventArgs e)
 		{
 			activityIndicator.IsVisible = true;
-			DownlaodName.IsVisible = true;
+			BusyRow.IsVisible = true;
 			activityIndicator.IsRunning = true;
 			DependencyService.Get<Toast>().Show("Downloading...");
 			string Filename = "http://notes-host.example/wp-content/uploads/2018/10/electrical_Part2.pdf";

@@ -15,7 +15,7 @@ namespace MyVTUCSE.subject.First
         {
             InitializeComponent();
             // The XAML shows the spinner row by default; hidden until a cover is tapped.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             BindingContext = new MainPageViewModel();
             CrossDownloadManager.Current.CollectionChanged += (sender, e) => {
 
@@ -44,7 +44,7 @@ namespace MyVTUCSE.subject.First
             // Runs after the awaited Task.Run, back on the calling context, so the controls are
             // touched from the thread that started the download.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             // The loop only ends on leaving an active status; only COMPLETED is reported as
             // stored.
@@ -87,7 +87,7 @@ namespace MyVTUCSE.subject.First
         {
             activityIndicator.IsVisible = true;
             activityIndicator.IsRunning = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string ss = "http://notes-host.example/wp-content/uploads/2018/10/M1_Part1.pdf";
             DownloadFile(ss);
@@ -97,7 +97,7 @@ namespace MyVTUCSE.subject.First
         {
             activityIndicator.IsVisible = true;
             activityIndicator.IsRunning = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string ss = "http://notes-host.example/wp-content/uploads/2018/10/M1_Part2.pdf";
             DownloadFile(ss);

@@ -15,7 +15,7 @@ namespace MyVTUCSE.subject.First
         {
             InitializeComponent();
             // Hidden until a part is tapped, although the XAML declares the indicator running.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             BindingContext = new MainPageViewModel();
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
@@ -48,7 +48,7 @@ namespace MyVTUCSE.subject.First
             // Runs after the awaited Task.Run resumes on the calling context, so the indicator and
             // layout are changed from the UI thread.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             // Shown once the loop ends; a failed or canceled download gets the failure alert.
             if (status == DownloadFileStatus.COMPLETED)
@@ -102,7 +102,7 @@ namespace MyVTUCSE.subject.First
         {
             activityIndicator.IsVisible = true;
             activityIndicator.IsRunning = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string SourceUrl = "http://notes.example/wp-content/uploads/2018/10/emefinal_Part1.pdf";
             DownloadFile(SourceUrl);
@@ -112,7 +112,7 @@ namespace MyVTUCSE.subject.First
         {
             activityIndicator.IsVisible = true;
             activityIndicator.IsRunning = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string SourceUrl = "http://notes.example/wp-content/uploads/2018/10/emefinal_Part2.pdf";
             DownloadFile(SourceUrl);

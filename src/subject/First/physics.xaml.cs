@@ -13,7 +13,7 @@ namespace MyVTUCSE.subject.First
         public physics()
         {
             InitializeComponent();
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             BindingContext = new MainPageViewModel();
 
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
@@ -44,7 +44,7 @@ namespace MyVTUCSE.subject.First
             // After the awaited Task.Run these updates resume on the captured context, which lets
             // them touch the indicator and layout.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             // Completed, canceled and failed downloads all end the loop; only a completed one
             // gets the success alert.
@@ -87,7 +87,7 @@ namespace MyVTUCSE.subject.First
         {
             activityIndicator.IsVisible = true;
             activityIndicator.IsRunning = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             // The toast comes from whichever platform implementation of Toast is registered with
             // DependencyService.
             DependencyService.Get<Toast>().Show("Downloading...");

@@ -18,7 +18,7 @@ namespace MyVTUCSE.subject.Forth
 
             // The ad banner binds AdUnitId from this view model.
             BindingContext = new MainPageViewModel();
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             CrossDownloadManager.Current.CollectionChanged += (sender, e) => {  };
         }
         public async void DownloadFile(string FileName)
@@ -47,7 +47,7 @@ namespace MyVTUCSE.subject.Forth
             // Runs after the awaited Task.Run, back on the captured UI context, so the views can
             // be touched here. The success alert shows only when the download ended as COMPLETED.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             if (status == DownloadFileStatus.COMPLETED)
                 await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -87,7 +87,7 @@ namespace MyVTUCSE.subject.Forth
         {
             activityIndicator.IsVisible = true;
             activityIndicator.IsRunning = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string DownloadFileName = "http://notes.example/wp-content/uploads/2018/10/DAA_Part1.pdf";
             DownloadFile(DownloadFileName);
@@ -97,7 +97,7 @@ namespace MyVTUCSE.subject.Forth
         {
             activityIndicator.IsVisible = true;
             activityIndicator.IsRunning = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string DownloadFileName = "http://notes.example/wp-content/uploads/2018/10/DAA_Part2.pdf";
             DownloadFile(DownloadFileName);

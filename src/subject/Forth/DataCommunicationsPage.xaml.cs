@@ -17,7 +17,7 @@ namespace MyVTUCSE.subject.Forth
         {
             InitializeComponent();
             this.BindingContext = new MainPageViewModel();
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             CrossDownloadManager.Current.CollectionChanged += (sender, e) => { };
         }
 
@@ -45,7 +45,7 @@ namespace MyVTUCSE.subject.Forth
             // Runs after the awaited Task.Run, back on the captured context, so the UI controls
             // can be touched here.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             // FAILED and CANCELED get the failure alert.
             if (status == DownloadFileStatus.COMPLETED)
@@ -88,7 +88,7 @@ namespace MyVTUCSE.subject.Forth
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
 

@@ -18,7 +18,7 @@ namespace MyVTUCSE.subject.Forth
             BindingContext = new MainPageViewModel();
             // The spinner row is declared visible in XAML and is hidden here until a download
             // starts.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
             };
@@ -53,7 +53,7 @@ namespace MyVTUCSE.subject.Forth
             // After the awaited Task.Run the method resumes on the captured UI context, so these
             // view changes run on the UI thread.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible= false;
+            BusyRow.IsVisible= false;
             activityIndicator.IsVisible = false;
             if (status == DownloadFileStatus.COMPLETED)
                 await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -99,7 +99,7 @@ namespace MyVTUCSE.subject.Forth
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string FileName = "http://notes-host.example/wp-content/uploads/2018/10/M4_Part1.pdf";
@@ -109,7 +109,7 @@ namespace MyVTUCSE.subject.Forth
         private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string FileName2 = "http://notes-host.example/wp-content/uploads/2018/10/M4_Part2.pdf";

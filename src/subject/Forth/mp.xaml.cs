@@ -19,7 +19,7 @@ namespace MyVTUCSE.subject.Forth
 
             // The busy row is visible by default in the markup; it is hidden here until a tile is
             // tapped.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
 
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
@@ -56,7 +56,7 @@ namespace MyVTUCSE.subject.Forth
             // Reached after the loop ends, whether the file completed, was canceled or failed; the
             // success alert shows only for a completed file.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
 
             if (status == DownloadFileStatus.COMPLETED)
@@ -111,7 +111,7 @@ namespace MyVTUCSE.subject.Forth
         {
             activityIndicator.IsVisible = true;
 
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
 
             activityIndicator.IsRunning = true;
 
@@ -126,7 +126,7 @@ namespace MyVTUCSE.subject.Forth
         {
             activityIndicator.IsVisible = true;
 
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
 
             activityIndicator.IsRunning = true;
 

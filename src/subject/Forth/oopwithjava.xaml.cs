@@ -17,7 +17,7 @@ namespace MyVTUCSE.subject.Forth
             InitializeComponent();
             BindingContext = new MainPageViewModel();
             // The busy row starts hidden and only the tap handlers show it.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
            {
         
@@ -52,7 +52,7 @@ namespace MyVTUCSE.subject.Forth
 
             activityIndicator.IsRunning = false;
    
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             if (status == DownloadFileStatus.COMPLETED)
                 await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -93,7 +93,7 @@ namespace MyVTUCSE.subject.Forth
         void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string FileUrl = "http://notes-files.example/wp-content/uploads/2018/10/OOC_Part1.pdf";
@@ -103,7 +103,7 @@ namespace MyVTUCSE.subject.Forth
         void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string FileUrl = "http://notes-files.example/wp-content/uploads/2018/10/OOC_Part2.pdf";

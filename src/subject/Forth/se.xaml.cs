@@ -24,7 +24,7 @@ namespace MyVTUCSE.subject.Forth
 
             // The indicator row starts hidden and only appears while a tap's download is in
             // flight.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
             };
@@ -56,7 +56,7 @@ namespace MyVTUCSE.subject.Forth
              );
 
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
 
             if (status == DownloadFileStatus.COMPLETED)
@@ -96,7 +96,7 @@ namespace MyVTUCSE.subject.Forth
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
 
             var toast = DependencyService.Get<Toast>();
@@ -111,7 +111,7 @@ namespace MyVTUCSE.subject.Forth
         private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
 
             var toast = DependencyService.Get<Toast>();

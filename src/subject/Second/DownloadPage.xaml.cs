@@ -20,7 +20,7 @@ namespace MyVTUCSE.subject.Second
             InitializeComponent();
             this.BindingContext = new MainPageViewModel();
             // The XAML shows the indicator row by default; it stays hidden until a part is tapped.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
 
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
@@ -54,7 +54,7 @@ namespace MyVTUCSE.subject.Second
             // success alert shows only for COMPLETED.
             activityIndicator.IsRunning = false;
 
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             if (status == DownloadFileStatus.COMPLETED)
                 await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -93,7 +93,7 @@ namespace MyVTUCSE.subject.Second
         void TapGestureRecognizer_Tapped(System.Object sender, System.EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
 
@@ -105,7 +105,7 @@ namespace MyVTUCSE.subject.Second
         void TapGestureRecognizer_Tapped_1(System.Object sender, System.EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
 

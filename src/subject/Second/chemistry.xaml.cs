@@ -23,7 +23,7 @@ namespace MyVTUCSE.subject.Second
 
 			// Starts hidden; each tile tap shows it and DownloadFile hides it again once its
 			// download ends.
-			DownlaodName.IsVisible = false;
+			BusyRow.IsVisible = false;
 
 			CrossDownloadManager.Current.CollectionChanged += (sender, e) => {
 
@@ -58,7 +58,7 @@ namespace MyVTUCSE.subject.Second
 
 			});
 			activityIndicator.IsRunning = false;
-			DownlaodName.IsVisible = false;
+			BusyRow.IsVisible = false;
 			activityIndicator.IsVisible = false;
 			if (status == DownloadFileStatus.COMPLETED)
 				await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -105,7 +105,7 @@ namespace MyVTUCSE.subject.Second
         void TapGestureRecognizer_Tapped(System.Object sender, System.EventArgs e)
         {
 			activityIndicator.IsVisible = true;
-			DownlaodName.IsVisible = true;
+			BusyRow.IsVisible = true;
 			activityIndicator.IsRunning = true;
 			// Needs a Toast implementation registered with DependencyService.
 			DependencyService.Get<Toast>().Show("Downloading...");
@@ -116,7 +116,7 @@ namespace MyVTUCSE.subject.Second
         void TapGestureRecognizer_Tapped_1(System.Object sender, System.EventArgs e)
         {
 			activityIndicator.IsVisible = true;
-			DownlaodName.IsVisible = true;
+			BusyRow.IsVisible = true;
 			activityIndicator.IsRunning = true;
 			DependencyService.Get<Toast>().Show("Downloading...");
 			var FileName = "http://notes.example/wp-content/uploads/2018/10/Chem_Part2.pdf";

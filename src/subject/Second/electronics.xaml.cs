@@ -15,7 +15,7 @@ namespace MyVTUCSE.subject.Second
         {
             InitializeComponent();
             BindingContext = new MainPageViewModel();
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
             };
@@ -44,7 +44,7 @@ namespace MyVTUCSE.subject.Second
             // Runs after the background loop ends, whatever the final status; canceled or failed
             // downloads get the failure alert.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             if (status == DownloadFileStatus.COMPLETED)
                 await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -86,7 +86,7 @@ namespace MyVTUCSE.subject.Second
         {
             // Both handlers differ only in the URL and show the wait row before starting.
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string url = "http://notes-host.example/wp-content/uploads/2018/10/electronics_Part1.pdf";
@@ -96,7 +96,7 @@ namespace MyVTUCSE.subject.Second
         private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string url = "http://notes-host.example/wp-content/uploads/2018/10/electronics_Part2.pdf";

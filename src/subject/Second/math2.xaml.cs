@@ -20,7 +20,7 @@ namespace MyVTUCSE.subject.Second
 
             // Hidden until a tap starts a download, although the XAML declares the indicator
             // visible and running.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
 
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
@@ -50,7 +50,7 @@ namespace MyVTUCSE.subject.Second
             // These UI updates come after the awaited Task.Run, so they resume on the captured
             // context rather than the worker thread.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
 
             if (status == DownloadFileStatus.COMPLETED)
@@ -91,7 +91,7 @@ namespace MyVTUCSE.subject.Second
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             var FIleName="http://notes-host.example/wp-content/uploads/2018/10/2MAT.pdf";

@@ -19,7 +19,7 @@ namespace MyVTUCSE.subject.Third
             InitializeComponent();
             BindingContext = new MainPageViewModel();
             // The progress row stays hidden until the cover image is tapped.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
 
@@ -45,7 +45,7 @@ namespace MyVTUCSE.subject.Third
                 return file.Status;
             });
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             if (status == DownloadFileStatus.COMPLETED)
                 await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -99,7 +99,7 @@ namespace MyVTUCSE.subject.Third
             // The indicator is shown before the download starts, so it is visible for the whole
             // wait.
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             var url ="http://downloads.example/wp-content/uploads/2018/10/CO.pdf";

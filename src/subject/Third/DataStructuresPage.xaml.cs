@@ -16,7 +16,7 @@ namespace MyVTUCSE.subject.Third
         {
             InitializeComponent();
             // The waiting row starts hidden and is shown only by a tap handler.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             BindingContext = new MainPageViewModel();
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
@@ -46,7 +46,7 @@ namespace MyVTUCSE.subject.Third
             // These run back on the calling context after the await, so the indicator is hidden
             // there; the alert then says whether the file was stored.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             if (status == DownloadFileStatus.COMPLETED)
                 await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -84,7 +84,7 @@ namespace MyVTUCSE.subject.Third
         void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             var File = "http://notes-host.example/wp-content/uploads/2018/10/dsc_Part1.pdf";
@@ -95,7 +95,7 @@ namespace MyVTUCSE.subject.Third
         void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             var File = "http://notes-host.example/wp-content/uploads/2018/10/dsc_Part2.pdf";                       

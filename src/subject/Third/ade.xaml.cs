@@ -16,7 +16,7 @@ namespace MyVTUCSE.subject.Third
         {
             InitializeComponent();
             this.BindingContext = new MainPageViewModel();
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
             };
@@ -48,7 +48,7 @@ namespace MyVTUCSE.subject.Third
             // Runs after the await on the captured context, which lets these view updates and the
             // alert happen after the loop has ended.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             if (status == DownloadFileStatus.COMPLETED)
                 await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -88,7 +88,7 @@ namespace MyVTUCSE.subject.Third
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             String FileName = "http://notes.example/wp-content/uploads/2018/10/adecomplete.pdf";

@@ -14,7 +14,7 @@ namespace MyVTUCSE.subject.Third
         public dms()
         {
             InitializeComponent();
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             BindingContext = new MainPageViewModel();
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
@@ -49,7 +49,7 @@ namespace MyVTUCSE.subject.Third
             // Runs after the await, back on the captured UI context, so the indicator and label
             // can be hidden here.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
 
             // The success alert is shown only when the download completed.
@@ -93,7 +93,7 @@ namespace MyVTUCSE.subject.Third
         void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             var FileName = "http://velrinia.com/wp-content/uploads/2018/10/dms_Part1.pdf";
@@ -102,7 +102,7 @@ namespace MyVTUCSE.subject.Third
         void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             var FileName = "http://velrinia.com/wp-content/uploads/2018/10/dms_Part2.pdf";

@@ -20,7 +20,7 @@ namespace MyVTUCSE.subject.Third
             InitializeComponent();
             BindingContext = new MainPageViewModel();
             // Starts hidden; the tap handlers show it and DownloadFile hides it again.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
             };
@@ -57,7 +57,7 @@ namespace MyVTUCSE.subject.Third
             // After the awaited Task.Run, execution resumes on the captured UI context, which is
             // why the indicator and label can be changed here.
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
             if (status == DownloadFileStatus.COMPLETED)
                 await DisplayAlert("Success", "Files are stored on InternalStorage/Android/data/com.VTU_CSE_Notes_CBCS", "OK");
@@ -97,7 +97,7 @@ namespace MyVTUCSE.subject.Third
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string fileName = "http://notes-files.example/wp-content/uploads/2018/10/3MAT_Part1.pdf";
@@ -107,7 +107,7 @@ namespace MyVTUCSE.subject.Third
         private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
             string fileName = "http://notes-files.example/wp-content/uploads/2018/10/3MAT_Part2.pdf";

@@ -16,7 +16,7 @@ namespace MyVTUCSE.subject.Third
 			InitializeComponent ();
 			BindingContext = new MainPageViewModel();
             // The waiting indicator starts hidden even though the layout marks it visible.
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
 
             CrossDownloadManager.Current.CollectionChanged += (sender, e) =>
             {
@@ -52,7 +52,7 @@ namespace MyVTUCSE.subject.Third
             });
 
             activityIndicator.IsRunning = false;
-            DownlaodName.IsVisible = false;
+            BusyRow.IsVisible = false;
             activityIndicator.IsVisible = false;
 
             if (status == DownloadFileStatus.COMPLETED)
@@ -95,7 +95,7 @@ namespace MyVTUCSE.subject.Third
         private void TapGestureRecognizer_Tapped(object sender, System.EventArgs e)
         {
             activityIndicator.IsVisible = true;
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
 
             DependencyService.Get<Toast>().Show("Downloading...");
@@ -105,7 +105,7 @@ namespace MyVTUCSE.subject.Third
 
         private void TapGestureRecognizer_Tapped_1(object sender, System.EventArgs e)
         {
-            DownlaodName.IsVisible = true;
+            BusyRow.IsVisible = true;
             activityIndicator.IsVisible = true;
             activityIndicator.IsRunning = true;
 
