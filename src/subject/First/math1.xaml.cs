@@ -89,8 +89,8 @@ namespace MyVTUCSE.subject.First
             activityIndicator.IsRunning = true;
             BusyRow.IsVisible = true;
             DependencyService.Get<Toast>().Show("Downloading...");
-            string ss = "http://notes-host.example/wp-content/uploads/2018/10/M1_Part1.pdf";
-            DownloadFile(ss);
+            string url = "http://notes-host.example/wp-content/uploads/2018/10/M1_Part1.pdf";
+            DownloadFile(url);
         }
 
         private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
@@ -99,8 +99,8 @@ namespace MyVTUCSE.subject.First
             activityIndicator.IsRunning = true;
             BusyRow.IsVisible = true;
             DependencyService.Get<Toast>().Show("Downloading...");
-            string ss = "http://notes-host.example/wp-content/uploads/2018/10/M1_Part2.pdf";
-            DownloadFile(ss);
+            string url = "http://notes-host.example/wp-content/uploads/2018/10/M1_Part2.pdf";
+            DownloadFile(url);
         }
     }
 }

@@ -29,16 +29,16 @@ namespace MyVTUCSE.subject.First
             var status = await Task.Run(() =>
             {
                 var manager = CrossDownloadManager.Current;
-                var file1 = File = manager.CreateDownloadFile(FileName);
-                manager.Start(file1, true);
+                var file = File = manager.CreateDownloadFile(FileName);
+                manager.Start(file, true);
                 var isDownloading = true;
                 // The loop re-reads the status with no delay until IsDownloading reports a
                 // finished state; it never ends while the status stays paused.
                 while (isDownloading)
                 {
-                    isDownloading = IsDownloading(file1);
+                    isDownloading = IsDownloading(file);
                 }
-                return file1.Status;
+                return file.Status;
             });
 
             // After the awaited Task.Run these updates resume on the captured context, which lets

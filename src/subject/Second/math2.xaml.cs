@@ -94,10 +94,10 @@ namespace MyVTUCSE.subject.Second
             BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
-            var FIleName="http://notes-host.example/wp-content/uploads/2018/10/2MAT.pdf";
+            var FileName="http://notes-host.example/wp-content/uploads/2018/10/2MAT.pdf";
             // Not awaited; the handler returns immediately and DownloadFile restores the UI when
             // the loop exits.
-            DownloadFile(FIleName);
+            DownloadFile(FileName);
         }
     }
 }

@@ -87,9 +87,9 @@ namespace MyVTUCSE.subject.Third
             BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
-            var File = "http://notes-host.example/wp-content/uploads/2018/10/dsc_Part1.pdf";
+            var FileName = "http://notes-host.example/wp-content/uploads/2018/10/dsc_Part1.pdf";
             
-            DownloadFile(File);
+            DownloadFile(FileName);
         }
 
         void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
@@ -98,8 +98,8 @@ namespace MyVTUCSE.subject.Third
             BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
             DependencyService.Get<Toast>().Show("Downloading...");
-            var File = "http://notes-host.example/wp-content/uploads/2018/10/dsc_Part2.pdf";                       
-            DownloadFile(File);
+            var FileName = "http://notes-host.example/wp-content/uploads/2018/10/dsc_Part2.pdf";                       
+            DownloadFile(FileName);
         }
     }
 }
