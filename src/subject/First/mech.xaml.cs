@@ -68,9 +68,7 @@ namespace MyVTUCSE.subject.First
                 return false;
             }
 
-            Plugin.DownloadManager.Abstractions.DownloadFileStatus status = File.Status;
-
-            switch (status)
+            switch (File.Status)
             {
                 case DownloadFileStatus.INITIALIZED:
                 case DownloadFileStatus.PAUSED:

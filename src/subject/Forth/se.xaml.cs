@@ -99,8 +99,7 @@ namespace MyVTUCSE.subject.Forth
             BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
 
-            var toast = DependencyService.Get<Toast>();
-            toast.Show("Downloading...");
+            DependencyService.Get<Toast>().Show("Downloading...");
 
             string FileName = "http://notes.example/wp-content/uploads/2018/10/se_Part1.pdf";
             // Not awaited; a second tap starts another download and whichever finishes first hides
@@ -114,8 +113,7 @@ namespace MyVTUCSE.subject.Forth
             BusyRow.IsVisible = true;
             activityIndicator.IsRunning = true;
 
-            var toast = DependencyService.Get<Toast>();
-            toast.Show("Downloading...");
+            DependencyService.Get<Toast>().Show("Downloading...");
 
             string FileName = "http://notes.example/wp-content/uploads/2018/10/se_Part2.pdf";
             DownloadFile(FileName);

@@ -61,9 +61,7 @@ namespace MyVTUCSE.subject.Third
                 return false;
             }
 
-            var status = File.Status;
-
-            switch (status)
+            switch (File.Status)
             {
                 // A paused download still counts as in progress, so the loop keeps waiting for it.
                 case DownloadFileStatus.INITIALIZED:

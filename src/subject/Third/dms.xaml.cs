@@ -33,7 +33,7 @@ namespace MyVTUCSE.subject.Third
             await Task.Yield();
             var status = await Task.Run(() =>
             {
-                var manager = Plugin.DownloadManager.CrossDownloadManager.Current;
+                var manager = CrossDownloadManager.Current;
                 var file = File = manager.CreateDownloadFile(FileName);
                 manager.Start(file, true);
                 var isDownloading = true;
